@@ -15,5 +15,6 @@ public class BackToMain : MonoBehaviour
     }
     public void back()
     {
+        SceneManager.LoadScene("main");
     }
 }

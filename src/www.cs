@@ -22,6 +22,7 @@ public class www : MonoBehaviour {
         }
         if (GUI.Button(new Rect(10, 100, 150, 30), "Post Data"))
         {
+            StartCoroutine(IGetData(new byte[1]));
         }
 
         GUI.EndGroup();
@@ -37,9 +38,11 @@ public class www : MonoBehaviour {
 		
 	}
 
-    IEnumerator IGetData()
+    // A one-byte body makes the request a POST.
+    IEnumerator IGetData(byte[] postData = null)
     {
-        WWW www = new WWW("https://api.sample-host.example:4005/program/cdn/upload/token");
+        string url = "https://api.sample-host.example:4005/program/cdn/upload/token";
+        WWW www = postData == null ? new WWW(url) : new WWW(url, postData, new Dictionary<string, string>());
         yield return www;
         if (www.error != null)
         {

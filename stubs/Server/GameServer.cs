@@ -192,15 +192,179 @@ public class GameServer : IDisposable
     /// <summary>The replies for a player with a session; null for an unknown path.</summary>
     object Play(string path, PlayerData player, Dictionary<string, string> form)
     {
+        SpriteData sprite;
         switch (path)
         {
             case "/":
                 return new { code = 200 };
             case "/user/get_gold_and_ballCount":
                 return new { code = 200, data = new { player.gold, treasure_num = player.balls, masonry = player.gems } };
+            case "/sprite/getsprite":
+                return new
+                {
+                    code = 200,
+                    data = new
+                    {
+                        mySprite = player.cards.Select(card =>
+                        {
+                            SpriteData s = SpriteOf(card.sprite);
+                            return new { s.id, s.name, s.preview, s.reward_img, s.detail_image, card.num, spriteLevel = card.level, s.upgradeCount };
+                        }),
+                        notMySprite = data.sprites.Where(s => CardOf(player, s.id) == null).Select(s => new { s.id, s.name, s.preview, s.reward_img }),
+                    },
+                };
+            case "/sprite/sprite_upgrade":
+                // A level takes upgradeCount of the card's copies.
+                Card upgraded = CardOf(player, Number(form, "sprite_id"));
+                sprite = upgraded == null ? null : SpriteOf(upgraded.sprite);
+                if (sprite == null || upgraded.num < sprite.upgradeCount)
+                {
+                    return new { code = 200, data = new { evolution_img = "" } };
+                }
+                upgraded.num -= sprite.upgradeCount;
+                upgraded.level++;
+                return new { code = 200, data = new { sprite.evolution_img } };
+            case "/sprite/showsprite":
+                // The wild creatures in turn.
+                player.lastShown = data.wild[player.nextWild++ % data.wild.Count];
+                sprite = SpriteOf(player.lastShown.sprite);
+                return new { code = 200, data = new { isCatch = player.lastShown.catchable ? "1" : "0", treasure_num = player.balls, sprite.reward_img, spriteUrl = sprite.preview, sprite.name } };
+            case "/sprite/catchsprite":
+                if (player.balls == 0)
+                {
+                    return new { code = 201 };
+                }
+                player.balls--;
+                if (player.lastShown != null && player.lastShown.catchable)
+                {
+                    AddCards(player, player.lastShown.sprite, 1);
+                }
+                return new { code = 200 };
+            case "/treasure-box/get":
+                return new
+                {
+                    code = 200,
+                    content = new
+                    {
+                        treasureBox = player.boxes.Select(box =>
+                        {
+                            BoxType type = BoxTypeOf(box.type);
+                            return new { box.id, treasure_box_id = box.type, type.box_image_url, type.box_name };
+                        }),
+                    },
+                };
+            case "/treasure-box/open":
+                Box opened = player.boxes.Find(box => box.id == Number(form, "user_box_id"));
+                if (opened == null)
+                {
+                    return new { code = 201 };
+                }
+                player.boxes.Remove(opened);
+                BoxType rewards = BoxTypeOf(opened.type);
+                player.gold += rewards.money;
+                player.balls += rewards.balls;
+                AddCards(player, rewards.sprite, 1);
+                sprite = SpriteOf(rewards.sprite);
+                return new { code = 200, data = new { rewards.money, spriteBallCount = rewards.balls, spriteBallIcon = rewards.ball_icon, spriteIcon = sprite.preview, spriteName = sprite.name } };
+            case "/store/ar_store":
+                return new
+                {
+                    code = 200,
+                    data = new
+                    {
+                        sprite = data.store.sprite.Select(item =>
+                        {
+                            SpriteData s = SpriteOf(item.sprite);
+                            return new { item.id, type = SpriteGoods, s.preview, s.name, item.need_gold, need_sprite_num = s.upgradeCount, own_sprite_num = CardOf(player, s.id)?.num ?? 0 };
+                        }),
+                        spriteBall = data.store.spriteBall.Select(item => new { item.id, type = BallGoods, item.img_url, item.name, item.gold, item.num, item.description }),
+                        treasureBox = data.store.treasureBox.Select(item =>
+                        {
+                            BoxType type = BoxTypeOf(item.box_type);
+                            return new { item.id, type = BoxGoods, type.box_image_url, name = type.box_name, able_gold = type.money, sprite_ball_num = type.balls, item.description, item.need_masonry };
+                        }),
+                    },
+                };
+            case "/store/buy_commodity":
+                return Buy(player, Number(form, "id"), Number(form, "number"), Number(form, "type"));
             default:
                 return null;
         }
+    }
+
+    /// <summary>Creatures and balls cost gold, boxes cost gems; a short balance answers code 201.</summary>
+    object Buy(PlayerData player, int id, int number, int type)
+    {
+        object bought = new { code = 200 }, tooDear = new { code = 201 };
+        switch (type)
+        {
+            case SpriteGoods:
+                StoreSprite creature = data.store.sprite.Find(item => item.id == id);
+                if (creature == null)
+                {
+                    break;
+                }
+                if (player.gold < creature.need_gold * number)
+                {
+                    return tooDear;
+                }
+                player.gold -= creature.need_gold * number;
+                AddCards(player, creature.sprite, number);
+                return bought;
+            case BallGoods:
+                // A pack's price is for its num balls; number is the balls bought.
+                StoreBall pack = data.store.spriteBall.Find(item => item.id == id);
+                if (pack == null)
+                {
+                    break;
+                }
+                if (player.gold < pack.gold * number / pack.num)
+                {
+                    return tooDear;
+                }
+                player.gold -= pack.gold * number / pack.num;
+                player.balls += number;
+                return bought;
+            case BoxGoods:
+                StoreBox boxes = data.store.treasureBox.Find(item => item.id == id);
+                if (boxes == null)
+                {
+                    break;
+                }
+                if (player.gems < boxes.need_masonry * number)
+                {
+                    return tooDear;
+                }
+                player.gems -= boxes.need_masonry * number;
+                for (int i = 0; i < number; i++)
+                {
+                    player.boxes.Add(new Box { id = data.players.SelectMany(p => p.boxes).Select(b => b.id).DefaultIfEmpty().Max() + 1, type = boxes.box_type });
+                }
+                return bought;
+        }
+        return new { code = 404 };
+    }
+
+    SpriteData SpriteOf(int id) { return data.sprites.Find(s => s.id == id); }
+    BoxType BoxTypeOf(int id) { return data.box_types.Find(t => t.id == id); }
+    static Card CardOf(PlayerData player, int sprite) { return player.cards.Find(c => c.sprite == sprite); }
+
+    static void AddCards(PlayerData player, int sprite, int number)
+    {
+        Card card = CardOf(player, sprite);
+        if (card == null)
+        {
+            player.cards.Add(new Card { sprite = sprite, level = 1, num = number });
+        }
+        else
+        {
+            card.num += number;
+        }
+    }
+
+    static int Number(Dictionary<string, string> form, string name)
+    {
+        return int.TryParse(Field(form, name), out int n) ? n : 0;
     }
 
     static void Write(HttpListenerContext context, string type, byte[] body)
