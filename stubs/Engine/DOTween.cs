@@ -6,9 +6,9 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-    public enum Ease { Unset, Linear, OutQuad, InBack, InElastic, InQuart, InCirc }
+    public enum Ease { Unset, InBack, InElastic, InQuart, InCirc }
 
-    public enum RotateMode { Fast, FastBeyond360 }
+    public enum RotateMode { Fast }
 
     public delegate void TweenCallback();
 
@@ -84,8 +84,6 @@ namespace DG.Tweening
         {
             switch (ease)
             {
-                case Ease.Linear:
-                    return t;
                 case Ease.InBack:
                     return t * t * (2.70158f * t - 1.70158f);
                 case Ease.InElastic:
@@ -140,24 +138,17 @@ namespace DG.Tweening
             return DOTween.Run(transform, duration, t => transform.localPosition = Lerp(from, new Vector3(from.x, endValue, from.z), t, snapping));
         }
 
-        /// <summary>Fast turns each angle the shorter way round; FastBeyond360 turns the whole way.</summary>
+        /// <summary>Fast turns each angle the shorter way round.</summary>
         public static Tweener DOLocalRotate(this Transform transform, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
         {
-            return Rotate(transform, endValue, duration, mode, false);
+            return DOLocalRotate(transform, endValue, duration, false);
         }
 
-        /// <summary>The form whose last argument snaps the angles to whole degrees.</summary>
+        /// <summary>The form whose last argument snaps the angles to whole degrees; it too turns the shorter way.</summary>
         public static Tweener DOLocalRotate(this Transform transform, Vector3 endValue, float duration, bool snapping)
         {
-            return Rotate(transform, endValue, duration, RotateMode.Fast, snapping);
-        }
-
-        static Tweener Rotate(Transform transform, Vector3 endValue, float duration, RotateMode mode, bool snapping)
-        {
             Vector3 from = transform.localRotation.eulerAngles;
-            Vector3 to = mode == RotateMode.Fast
-                ? from + new Vector3(Shorter(endValue.x - from.x), Shorter(endValue.y - from.y), Shorter(endValue.z - from.z))
-                : endValue;
+            Vector3 to = from + new Vector3(Shorter(endValue.x - from.x), Shorter(endValue.y - from.y), Shorter(endValue.z - from.z));
             return DOTween.Run(transform, duration, t =>
             {
                 Vector3 angles = Lerp(from, to, t, snapping);

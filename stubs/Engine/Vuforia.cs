@@ -12,10 +12,10 @@ namespace Vuforia
 
     public class TrackableBehaviour : MonoBehaviour
     {
-        public enum Status { NOT_FOUND, UNKNOWN, UNDEFINED, DETECTED, TRACKED, EXTENDED_TRACKED }
+        public enum Status { NOT_FOUND, DETECTED, TRACKED, EXTENDED_TRACKED }
 
         public string TrackableName;
-        [System.NonSerialized] readonly List<ITrackableEventHandler> handlers = new List<ITrackableEventHandler>();
+        readonly List<ITrackableEventHandler> handlers = new List<ITrackableEventHandler>();
         Status status = Status.NOT_FOUND;
 
         public void RegisterTrackableEventHandler(ITrackableEventHandler handler)

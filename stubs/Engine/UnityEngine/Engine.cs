@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -40,7 +39,6 @@ namespace UnityEngine
             public IEnumerator body;
             public object wait;
             public long since;
-            public Coroutine handle = new Coroutine();
         }
 
         /// <summary>The root objects of the active scene, in order.</summary>
@@ -71,7 +69,7 @@ namespace UnityEngine
             }
         }
 
-        public static string PathOf(GameObject go)
+        internal static string PathOf(GameObject go)
         {
             Transform parent = go.transform.parent;
             return parent == null ? go.name : PathOf(parent.gameObject) + "/" + go.name;
@@ -100,7 +98,7 @@ namespace UnityEngine
             var routine = new Routine { owner = owner, body = body };
             routines.Add(routine);
             Advance(routine);
-            return routine.handle;
+            return new Coroutine();
         }
 
         static void Advance(Routine routine)
@@ -118,7 +116,6 @@ namespace UnityEngine
             {
                 LogException(e);
             }
-            routine.handle.done = true;
             routines.Remove(routine);
         }
 
@@ -136,7 +133,6 @@ namespace UnityEngine
             {
                 case WWW www: return www.isDone;
                 case AsyncOperation operation: return operation.isDone;
-                case Coroutine coroutine: return coroutine.done;
                 default: return true;
             }
         }

@@ -81,7 +81,7 @@ namespace UnityEngine
                 bool engineType = type.Namespace != null && type.Namespace.StartsWith("UnityEngine");
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (field.IsNotSerialized || !(field.IsPublic || engineType))
+                    if (field.IsDefined(typeof(NonSerializedAttribute)) || !(field.IsPublic || engineType))
                     {
                         continue;
                     }
@@ -124,7 +124,7 @@ namespace UnityEngine
 
         internal void Attach(Component component)
         {
-            component.go = this;
+            component.holder = this;
             components.Add(component);
         }
 
@@ -202,16 +202,15 @@ namespace UnityEngine
 
     public class Component : Object
     {
-        [NonSerialized] internal GameObject go;
+        [NonSerialized] internal GameObject holder;
 
-        public GameObject gameObject { get { return go; } }
-        public Transform transform { get { return go.transform; } }
-        public override string name { get { return go.name; } set { go.name = value; } }
-        public string tag { get { return go.tag; } set { go.tag = value; } }
+        public GameObject gameObject { get { return holder; } }
+        public Transform transform { get { return holder.transform; } }
+        public override string name { get { return holder.name; } set { holder.name = value; } }
 
-        public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
-        public bool CompareTag(string tag) { return go.tag == tag; }
+        public T GetComponent<T>() { return holder.GetComponent<T>(); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return holder.GetComponentsInChildren<T>(includeInactive); }
+        public bool CompareTag(string tag) { return holder.tag == tag; }
     }
 
     public class Behaviour : Component

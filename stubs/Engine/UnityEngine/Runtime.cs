@@ -2,7 +2,6 @@
 // instructions, immediate GUI and the full-screen movie player, as the game's scripts call them.
 using System;
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -65,7 +64,6 @@ namespace UnityEngine
 
     public sealed class Coroutine : YieldInstruction
     {
-        internal bool done;
     }
 
     public class AsyncOperation : YieldInstruction
@@ -75,9 +73,9 @@ namespace UnityEngine
         public bool isDone { get; internal set; }
     }
 
-    public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
+    public enum FullScreenMovieControlMode { Hidden }
 
-    public enum FullScreenMovieScalingMode { None, AspectFit, AspectFill, Fill }
+    public enum FullScreenMovieScalingMode { AspectFill }
 
     /// <summary>The device's movie player: it logs the movie it plays.</summary>
     public static class Handheld
