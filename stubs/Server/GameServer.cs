@@ -295,54 +295,37 @@ public class GameServer : IDisposable
     /// <summary>Creatures and balls cost gold, boxes cost gems; a short balance answers code 201.</summary>
     object Buy(PlayerData player, int id, int number, int type)
     {
-        object bought = new { code = 200 }, tooDear = new { code = 201 };
-        switch (type)
+        StoreSprite creature = type == SpriteGoods ? data.store.sprite.Find(item => item.id == id) : null;
+        StoreBall pack = type == BallGoods ? data.store.spriteBall.Find(item => item.id == id) : null;
+        StoreBox boxes = type == BoxGoods ? data.store.treasureBox.Find(item => item.id == id) : null;
+        if (creature == null && pack == null && boxes == null)
         {
-            case SpriteGoods:
-                StoreSprite creature = data.store.sprite.Find(item => item.id == id);
-                if (creature == null)
-                {
-                    break;
-                }
-                if (player.gold < creature.need_gold * number)
-                {
-                    return tooDear;
-                }
-                player.gold -= creature.need_gold * number;
-                AddCards(player, creature.sprite, number);
-                return bought;
-            case BallGoods:
-                // A pack's price is for its num balls; number is the balls bought.
-                StoreBall pack = data.store.spriteBall.Find(item => item.id == id);
-                if (pack == null)
-                {
-                    break;
-                }
-                if (player.gold < pack.gold * number / pack.num)
-                {
-                    return tooDear;
-                }
-                player.gold -= pack.gold * number / pack.num;
-                player.balls += number;
-                return bought;
-            case BoxGoods:
-                StoreBox boxes = data.store.treasureBox.Find(item => item.id == id);
-                if (boxes == null)
-                {
-                    break;
-                }
-                if (player.gems < boxes.need_masonry * number)
-                {
-                    return tooDear;
-                }
-                player.gems -= boxes.need_masonry * number;
-                for (int i = 0; i < number; i++)
-                {
-                    player.boxes.Add(new Box { id = data.players.SelectMany(p => p.boxes).Select(b => b.id).DefaultIfEmpty().Max() + 1, type = boxes.box_type });
-                }
-                return bought;
+            return new { code = 404 };
         }
-        return new { code = 404 };
+        // A pack's price is for its num balls; number is the balls bought.
+        int cost = creature != null ? creature.need_gold * number : pack != null ? pack.gold * number / pack.num : boxes.need_masonry * number;
+        ref int balance = ref boxes != null ? ref player.gems : ref player.gold;
+        if (balance < cost)
+        {
+            return new { code = 201 };
+        }
+        balance -= cost;
+        if (creature != null)
+        {
+            AddCards(player, creature.sprite, number);
+        }
+        else if (pack != null)
+        {
+            player.balls += number;
+        }
+        else
+        {
+            for (int i = 0; i < number; i++)
+            {
+                player.boxes.Add(new Box { id = data.players.SelectMany(p => p.boxes).Select(b => b.id).DefaultIfEmpty().Max() + 1, type = boxes.box_type });
+            }
+        }
+        return new { code = 200 };
     }
 
     SpriteData SpriteOf(int id) { return data.sprites.Find(s => s.id == id); }
