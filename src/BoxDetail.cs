@@ -69,12 +69,11 @@ public class BoxDetail : MonoBehaviour
                 PlayerPrefs.SetString(Global.openBox_spriteName, spriteName);
                 PlayerPrefs.SetString(Global.openBox_type, boxType);
             }
+            SceneManager.LoadScene("openBox");
         }
         else if (code == "210")
         {
             Global.cookieIsEmptyLogout();
         }
-        // Reached whatever the reply code was.
-        SceneManager.LoadScene("openBox");
     }
 }

@@ -38,16 +38,14 @@ public class www : MonoBehaviour {
 		
 	}
 
-    // A one-byte body makes the request a POST.
     IEnumerator IGetData(byte[] postData = null)
     {
-        string url = "https://api.sample-host.example:4005/program/cdn/upload/token";
-        WWW www = postData == null ? new WWW(url) : new WWW(url, postData, new Dictionary<string, string>());
+        WWW www = new WWW("https://api.sample-host.example:4005/program/cdn/upload/token", postData, new Dictionary<string, string>());
         yield return www;
         if (www.error != null)
         {
             m_info = www.error;
-            yield return null;
+            yield break;
         }
         m_info = www.text;
         JsonData jd = JsonMapper.ToObject(www.text);

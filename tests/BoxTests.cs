@@ -24,10 +24,13 @@ public class BoxTests
     }
 
     [Fact]
-    public void OpeningABoxPlaysItsMovieAndShowsTheRewards()
+    public void OpeningABoxPlaysItsMovieAndShowsTheRewardsOrLogsOutOnAnExpiredSession()
     {
         using var game = Game.LoggedIn("box");
-        game.Do("call Canvas/content/boxItem(Clone)#2 BoxDetail.boxDidClick", "wait 0.1");
+        const string Button = "Canvas/content/boxItem(Clone)#2/Button";
+        game.Do("call " + Button + " BoxDetail.boxDidClick");
+        Assert.Equal(Button + " is not interactable", game.player.Run("call " + Button + " BoxDetail.boxDidClick"));
+        game.Do("wait 0.1");
         Assert.Equal("openBox", game.Scene);
         Assert.Contains("PlayFullScreenMovie box2.mp4", game.log.ToString());
         Assert.Same(game["Canvas"].GetComponent<OpenBoxController>().bgs[1], game.Sprite("Canvas/bg"));
@@ -48,5 +51,10 @@ public class BoxTests
         game.Do("scene main", "wait 0.1");
         Assert.Equal("800", game.Text("Canvas/顶部信息/金币/Text"));
         Assert.Equal("8", game.Text("Canvas/顶部信息/源码球/Text"));
+
+        game.Do("scene box", "wait 0.1");
+        PlayerPrefs.SetString("cookie", "sid=expired");
+        game.Do("call Canvas/content/boxItem(Clone)/Button BoxDetail.boxDidClick", "wait 0.1");
+        Assert.Equal("login", game.Scene);
     }
 }

@@ -30,7 +30,7 @@ public sealed class Game : IDisposable
     public static Game LoggedIn(string scene)
     {
         var game = new Game();
-        game.Do("type Canvas/username 13800000000", "type Canvas/password secret", "call Canvas LoginScript.loginButtonDidClick", "wait 0.2");
+        game.Do("type Canvas/username 13800000000", "type Canvas/password secret", "call Canvas/loginBtn LoginScript.loginButtonDidClick", "wait 0.2");
         Assert.Equal("main", game.Scene);
         game.Do("scene " + scene, "wait 0.2");
         return game;

@@ -44,7 +44,8 @@ public class LibraryTests
 
         game.Do("call " + Emberpup + " ItemDetail.itemDidClick", "wait 0.2");
         Assert.True(game.Shown(Emberpup + "/selectedBg") && game.Shown(Emberpup + "/infoButton"));
-        Assert.False(game.Shown(Emberpup + "/updateButton"));
+        // 1 of 5 copies: no level-up to tap.
+        Assert.Equal(Emberpup + "/updateButton is not shown", game.player.Run("call " + Emberpup + "/updateButton ItemDetail.updateSprite"));
         Assert.False(game.Shown(Leafling + "/selectedBg") || game.Shown(Leafling + "/updateButton"));
         Assert.Equal(1f, game[Leafling].transform.localScale.x, 3);
 
@@ -57,7 +58,8 @@ public class LibraryTests
     public void DetailViewShowsTheFrontAndFlipsToTheBack()
     {
         using var game = Game.LoggedIn("Library");
-        game.Do("call " + Leafling + " ItemDetail.showInfo", "wait 0.1");
+        Assert.Equal(Leafling + "/infoButton is not shown", game.player.Run("call " + Leafling + "/infoButton ItemDetail.showInfo"));
+        game.Do("call " + Leafling + " ItemDetail.itemDidClick", "call " + Leafling + "/infoButton ItemDetail.showInfo", "wait 0.1");
         Assert.True(game.Shown("Canvas/detailView"));
         Assert.Equal(120, game.Sprite("Canvas/detailView/bg/icon").texture.width);
         game.Do("call Canvas LibraryList.rotateDetailView", "wait 1.1");
@@ -72,7 +74,7 @@ public class LibraryTests
     public void LevelUpDrainsTheBarRaisesTheLevelAndReturnsToTheLibrary()
     {
         using var game = Game.LoggedIn("Library");
-        game.Do("call " + Leafling + " ItemDetail.itemDidClick", "call " + Leafling + " ItemDetail.updateSprite", "wait 0.1");
+        game.Do("call " + Leafling + " ItemDetail.itemDidClick", "call " + Leafling + "/updateButton ItemDetail.updateSprite", "wait 0.1");
         Assert.Equal("UpdateSprite", game.Scene);
         Assert.Equal("Leafling", game.Text("Canvas/nameLabel"));
         Assert.Equal("1级", game.Text("Canvas/levelLabel"));
@@ -87,14 +89,5 @@ public class LibraryTests
         Assert.Equal("Library", game.Scene);
         Assert.Equal("2级", game.Text(Leafling + "/bg/bar/title"));
         Assert.Equal("1/5", game.Text(Leafling + "/Slider/Text"));
-    }
-
-    [Fact]
-    public void LevelUpWithTooFewCardsChangesNothing()
-    {
-        using var game = Game.LoggedIn("Library");
-        game.Do("call " + Emberpup + " ItemDetail.updateSprite", "wait 0.1");
-        Assert.Equal("", PlayerPrefs.GetString("update_sprite_updateImg"));
-        Assert.Equal((2, 1), (game.Account.cards[1].level, game.Account.cards[1].num));
     }
 }

@@ -11,7 +11,7 @@ public class LoginTests
     {
         using var game = new Game();
         // One frame: the reply is read and main is loaded, before main's own requests.
-        game.Do(TypeAccount, "type Canvas/password secret", "call Canvas LoginScript.loginButtonDidClick", "wait 0.03");
+        game.Do(TypeAccount, "type Canvas/password secret", "call Canvas/loginBtn LoginScript.loginButtonDidClick", "wait 0.03");
         Assert.Equal("main", game.Scene);
         Assert.StartsWith("sid=", PlayerPrefs.GetString("cookie"));
         Assert.Equal("Tester", PlayerPrefs.GetString("nickname"));
@@ -23,15 +23,15 @@ public class LoginTests
     public void PhoneLoginFailsOnWrongPasswordEmptyFieldAndServerDown()
     {
         using var game = new Game();
-        game.Do(TypeAccount, "type Canvas/password wrong", "call Canvas LoginScript.loginButtonDidClick", "wait 0.2");
+        game.Do(TypeAccount, "type Canvas/password wrong", "call Canvas/loginBtn LoginScript.loginButtonDidClick", "wait 0.2");
         Assert.True(game.Shown("Canvas/loginFailure"));
         Assert.Equal("", PlayerPrefs.GetString("cookie"));
 
-        game.Do("type Canvas/password", "call Canvas LoginScript.loginButtonDidClick");
+        game.Do("type Canvas/password", "call Canvas/loginBtn LoginScript.loginButtonDidClick");
         Assert.False(game.Shown("Canvas/loadingView"));
 
         game.server.Dispose();
-        game.Do("type Canvas/password secret", "call Canvas LoginScript.loginButtonDidClick", "wait 0.2");
+        game.Do("type Canvas/password secret", "call Canvas/loginBtn LoginScript.loginButtonDidClick", "wait 0.2");
         Assert.True(game.Shown("Canvas/loginError"));
         Assert.Equal("login", game.Scene);
     }
@@ -40,10 +40,10 @@ public class LoginTests
     public void WechatButtonShowsWithAnAccountAndLogsIn()
     {
         using var game = new Game();
-        Assert.False(game.Shown("Canvas/wechatBtn"));
+        Assert.Equal("Canvas/wechatBtn is not shown", game.player.Run("call Canvas/wechatBtn LoginScript.wechatGetInfo"));
         game.Do("account wechat wx-union-1", "scene login", "wait 0.1");
         Assert.True(game.Shown("Canvas/wechatBtn"));
-        game.Do("call Canvas LoginScript.wechatGetInfo", "wait 0.2");
+        game.Do("call Canvas/wechatBtn LoginScript.wechatGetInfo", "wait 0.2");
         Assert.Equal("main", game.Scene);
         Assert.Equal("Tester", PlayerPrefs.GetString("nickname"));
         Assert.StartsWith("sid=", PlayerPrefs.GetString("cookie"));
@@ -53,7 +53,7 @@ public class LoginTests
     public void QqLoginAuthorisesThenLogsIn()
     {
         using var game = new Game();
-        game.Do("account qq qq-open-1", "call Canvas LoginScript.qqGetInfo", "wait 0.2");
+        game.Do("account qq qq-open-1", "call Canvas/qqBtn LoginScript.qqGetInfo", "wait 0.2");
         Assert.Equal("main", game.Scene);
         Assert.Equal("Tester", PlayerPrefs.GetString("nickname"));
     }
@@ -62,9 +62,9 @@ public class LoginTests
     public void ThirdPartyLoginFailsOnCancelAndUnknownIds()
     {
         using var game = new Game();
-        game.Do("call Canvas LoginScript.qqGetInfo", "wait 0.1");
+        game.Do("call Canvas/qqBtn LoginScript.qqGetInfo", "wait 0.1");
         Assert.True(game.Shown("Canvas/loginThirdError"));
-        game.Do("account qq nobody", "account wechat nobody", "call Canvas LoginScript.qqGetInfo", "call Canvas LoginScript.wechatGetInfo", "wait 0.2");
+        game.Do("account qq nobody", "account wechat nobody", "scene login", "wait 0.1", "call Canvas/qqBtn LoginScript.qqGetInfo", "call Canvas/wechatBtn LoginScript.wechatGetInfo", "wait 0.2");
         Assert.True(game.Shown("Canvas/loginFailureQQ"));
         Assert.True(game.Shown("Canvas/loginFailureWechat"));
         Assert.Equal("login", game.Scene);
@@ -74,7 +74,7 @@ public class LoginTests
     public void GuestLoginShowsMainWithItsButtonsLocked()
     {
         using var game = new Game();
-        game.Do("call Canvas LoginScript.freeLogin", "wait 0.5");
+        game.Do("call Canvas/freeBtn LoginScript.freeLogin", "wait 0.5");
         Assert.Equal("main", game.Scene);
         foreach (string button in new[] { "scanButton", "libraryButton", "boxButton", "shopButton" })
         {

@@ -105,16 +105,18 @@ public class ScreenTests
     }
 
     [Fact]
-    public void DebugPanelShowsTheReplyToGetAndToPost()
+    public void DebugPanelShowsTheReplyToGetAndToPostOrTheError()
     {
         using var game = new Game("debug");
         Assert.Contains("label Nothing", GUI.shown);
         game.Do("gui Get Data", "wait 0.1");
-        string got = GUI.shown.Single(line => line.StartsWith("label {"));
-        Assert.Contains("upload token", got);
+        Assert.Contains("GET upload token", GUI.shown.Single(line => line.StartsWith("label {")));
         game.Do("gui Post Data", "wait 0.1");
-        string posted = GUI.shown.Single(line => line.StartsWith("label {"));
-        Assert.Contains("upload token", posted);
-        Assert.NotEqual(got, posted);
+        Assert.Contains("POST upload token", GUI.shown.Single(line => line.StartsWith("label {")));
+
+        game.server.Dispose();
+        game.Do("gui Get Data", "wait 0.1");
+        string error = GUI.shown.Single(line => line.StartsWith("label "));
+        Assert.False(error == "label " || error.Contains("upload token"), error);
     }
 }

@@ -117,7 +117,10 @@ public class Player : IDisposable
         return null;
     }
 
-    /// <summary>What a button wired to that method does when tapped; a hidden or disabled button takes no tap.</summary>
+    /// <summary>
+    /// A tap on PATH that runs a public method of the component on PATH or on its nearest ancestor
+    /// that has it, as a button wired to it does; a hidden or disabled button takes no tap.
+    /// </summary>
     string Call(string path, string target, string arg)
     {
         GameObject go = Find(path);
@@ -130,8 +133,12 @@ public class Player : IDisposable
             return path + " is not interactable";
         }
         string[] parts = target.Split('.');
-        Component component = ComponentsOf(go).FirstOrDefault(c => c.GetType().Name == parts[0]);
-        MethodInfo method = component?.GetType().GetMethod(parts[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        Component component = null;
+        for (Transform level = go.transform; level != null && component == null; level = level.parent)
+        {
+            component = ComponentsOf(level.gameObject).FirstOrDefault(c => c.GetType().Name == parts[0]);
+        }
+        MethodInfo method = component?.GetType().GetMethod(parts[1], BindingFlags.Instance | BindingFlags.Public);
         if (method == null)
         {
             return "no " + target + " on " + path;

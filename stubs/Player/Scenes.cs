@@ -347,7 +347,7 @@ public static class Scenes
         sprite.spriteName = "Leafling";
         sprite.icon_url = Global.domain + "/img/leafling-80x80.png";
         sprite.maxValue = "5";
-        sprite.currentValue = "0";
+        sprite.currentValue = "6";
         sprite.gold = "120";
         sprite.type = "1";
         sprite.id = "1";

@@ -164,7 +164,7 @@ public class GameServer : IDisposable
                 reply = new { code = 200, data = new { must_update = Older(request.QueryString["local_version"] ?? "", data.minimum_version) } };
                 break;
             case "/program/cdn/upload/token":
-                reply = new { msg = "ok", description = "upload token " + Guid.NewGuid().ToString("N") };
+                reply = new { msg = "ok", description = request.HttpMethod + " upload token " + Guid.NewGuid().ToString("N") };
                 break;
             default:
                 // Everything else needs a session.
@@ -219,7 +219,7 @@ public class GameServer : IDisposable
                 sprite = upgraded == null ? null : SpriteOf(upgraded.sprite);
                 if (sprite == null || upgraded.num < sprite.upgradeCount)
                 {
-                    return new { code = 200, data = new { evolution_img = "" } };
+                    return new { code = 201 };
                 }
                 upgraded.num -= sprite.upgradeCount;
                 upgraded.level++;
