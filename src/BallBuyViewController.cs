@@ -58,7 +58,8 @@ public class BallBuyViewController : MonoBehaviour
         yield return www;
         if ((www.error == null) && (www.progress >= 1))
         {
-            Sprite img = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2());
+            Texture2D texture = www.texture;
+            Sprite img = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2());
             item.transform.GetComponent<Image>().sprite = img;
             item.transform.GetComponent<Image>().color = new Color(1.0f, 1.0f, 1.0f, 1);
         }
@@ -70,14 +71,14 @@ public class BallBuyViewController : MonoBehaviour
         byte[] bs = Encoding.UTF8.GetBytes(data);
         WWW www = new WWW(Global.shop_buy_url, bs, Global.cookieHeader());
         yield return www;
+        buyButton.GetComponent<Button>().interactable = true;
         if (www.error != null)
         {
             Debug.Log("error: " + www.error);
-            yield return null;
+            yield break;
         }
         Debug.Log("text=" + www.text);
         JsonData jd = JsonMapper.ToObject(www.text);
-        buyButton.GetComponent<Button>().interactable = true;
         string code = jd["code"].ToString();
         if (code == "200")
         {

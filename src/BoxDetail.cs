@@ -25,7 +25,7 @@ public class BoxDetail : MonoBehaviour
     public void boxDidClick()
     {
         Debug.Log(boxType);
-		// Never re-enabled here; the scene load at the end replaces this object.
+		// Re-enabled only when the request fails; the scene load replaces this object.
 		transform.Find ("Button").GetComponent<Button> ().interactable = false;
         StartCoroutine(IPostDataOpenBox());
     }
@@ -41,7 +41,8 @@ public class BoxDetail : MonoBehaviour
         if (www.error != null)
         {
             Debug.Log("error: " + www.error);
-            yield return null;
+            transform.Find ("Button").GetComponent<Button> ().interactable = true;
+            yield break;
         }
         Debug.Log("text=" + www.text);
         JsonData jd = JsonMapper.ToObject(www.text);

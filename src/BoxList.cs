@@ -65,7 +65,8 @@ public class BoxList : MonoBehaviour
         yield return www;
         if ((www.error == null) && (www.progress >= 1))
         {
-            Sprite img = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2());
+            Texture2D texture = www.texture;
+            Sprite img = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2());
             item.transform.Find("box").GetComponent<Image>().sprite = img;
             item.transform.Find("box").GetComponent<Image>().color = new Color(1.0f, 1.0f, 1.0f, 1);       }
     }
@@ -77,7 +78,7 @@ public class BoxList : MonoBehaviour
         if (www.error != null)
         {
             Debug.Log("error: " + www.error);
-            yield return null;
+            yield break;
         }
         Debug.Log("text=" + www.text);
         JsonData jd = JsonMapper.ToObject(www.text);

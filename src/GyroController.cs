@@ -148,6 +148,7 @@ public class GyroController : MonoBehaviour
 		countDown.SetActive (false);
 		isGetSeconds = false;
 		CountdownTime = 0.0f;
+		parseTime = 1;
 		target.transform.localScale = new Vector3 (1f, 1f, 0);
 	}
 

@@ -77,7 +77,7 @@ public class ItemDetail : MonoBehaviour
 		if( www.error != null )
 		{
 			Debug.Log("error: " + www.error);
-			yield return null;
+			yield break;
 		}
 
 		Debug.Log("text=" + www.text);

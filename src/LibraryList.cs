@@ -153,8 +153,9 @@ public class LibraryList : MonoBehaviour
 
 		items.Add(item);
 
-		int num21 = items.Count / 3;
-		int num22 = items.Count % 3 != 0 ? 1:0;
+		int noOwnerCount = items.FindAll(i => i.transform.parent == no_owner.transform).Count;
+		int num21 = noOwnerCount / 3;
+		int num22 = noOwnerCount % 3 != 0 ? 1:0;
 		int row = num21 + num22;
 
 
@@ -174,7 +175,8 @@ public class LibraryList : MonoBehaviour
 
 		if (www.error == null && www.progress >= 1) 
 		{ 
-			Sprite img = Sprite.Create(www.texture ,new Rect(0f, 0f, www.texture.width, www.texture.height), new Vector2(0f, 0f));
+			Texture2D texture = www.texture;
+			Sprite img = Sprite.Create(texture ,new Rect(0f, 0f, texture.width, texture.height), new Vector2(0f, 0f));
 			item.transform.Find("bg").Find("icon").GetComponent<Image>().sprite = img;
 			item.transform.Find("bg").Find("icon").GetComponent<Image>().color = new Color(1,1,1,1);
 			
@@ -189,7 +191,8 @@ public class LibraryList : MonoBehaviour
 
 		if (www.error == null && www.progress >= 1) 
 		{ 
-			Sprite img = Sprite.Create(www.texture ,new Rect(0f, 0f, www.texture.width, www.texture.height), new Vector2(0f, 0f));
+			Texture2D texture = www.texture;
+			Sprite img = Sprite.Create(texture ,new Rect(0f, 0f, texture.width, texture.height), new Vector2(0f, 0f));
 			item.transform.Find("bg").Find("icon").GetComponent<Image>().sprite = img;
 			// Grey tint marks creatures the player lacks.
 			item.transform.Find("bg").Find("icon").GetComponent<Image>().color = new Color(0.5f,0.5f,0.5f,1);
@@ -207,7 +210,7 @@ public class LibraryList : MonoBehaviour
 		if( www.error != null )
 		{
 			Debug.Log("error: " + www.error);
-			yield return null;
+			yield break;
 		}
 
 		Debug.Log("text=" + www.text);
@@ -308,7 +311,8 @@ public class LibraryList : MonoBehaviour
 
 		if (www.error == null && www.progress >= 1) 
 		{ 
-			Sprite img = Sprite.Create(www.texture ,new Rect(0f, 0f, www.texture.width, www.texture.height), new Vector2(0f, 0f));
+			Texture2D texture = www.texture;
+			Sprite img = Sprite.Create(texture ,new Rect(0f, 0f, texture.width, texture.height), new Vector2(0f, 0f));
 			item.transform.Find("bg").Find("icon").GetComponent<Image>().sprite = img;
 			item.transform.Find("bg").Find("icon").GetComponent<Image>().color = new Color(1,1,1,1);
 			positiveCard = img;
@@ -323,7 +327,8 @@ public class LibraryList : MonoBehaviour
 
 		if (www1.error == null && www1.progress >= 1) 
 		{ 
-			Sprite img_back = Sprite.Create(www1.texture ,new Rect(0f, 0f, www1.texture.width, www1.texture.height), new Vector2(0f, 0f));
+			Texture2D texture = www1.texture;
+			Sprite img_back = Sprite.Create(texture ,new Rect(0f, 0f, texture.width, texture.height), new Vector2(0f, 0f));
 			backCard = img_back;
 		}
 	}

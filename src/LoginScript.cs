@@ -114,12 +114,12 @@ public class LoginScript : MonoBehaviour
 		WWW www = new WWW(Global.login_wechat_url, bs, headers);
 		yield return www;
 
+		loadingView.SetActive(false);
 		if (www.error != null) {
 			Debug.Log ("error: " + www.error);
 			loginError.SetActive(true);
-			yield return null;
+			yield break;
 		}
-		loadingView.SetActive(false);
 		if (www.text.Length != 0) {
 			Debug.Log ("############## text: " + www.text);
 			JsonData jd = JsonMapper.ToObject(www.text);
@@ -157,12 +157,12 @@ public class LoginScript : MonoBehaviour
 		WWW www = new WWW(Global.login_qq_url, bs, headers);
 		yield return www;
 
+		loadingView.SetActive(false);
 		if (www.error != null) {
 			Debug.Log ("error: " + www.error);
 			loginError.SetActive(true);
-			yield return null;
+			yield break;
 		}
-		loadingView.SetActive(false);
 		if (www.text.Length != 0) {
 			Debug.Log ("############## text: " + www.text);
 			JsonData jd = JsonMapper.ToObject(www.text);
@@ -213,7 +213,7 @@ public class LoginScript : MonoBehaviour
 		if (www.error != null) {
 			Debug.Log ("error: " + www.error);
 			loginError.SetActive(true);
-			yield return null;
+			yield break;
 		}
 		if (www.text.Length != 0) {
 			Debug.Log ("text: " + www.text);
@@ -260,7 +260,7 @@ public class LoginScript : MonoBehaviour
 		yield return www;
 		if (www.error != null) {
 			Debug.Log ("error: " + www.error);
-			yield return null;
+			yield break;
 		}
 		if (www.text.Length != 0) {
 			Debug.Log ("text: " + www.text);

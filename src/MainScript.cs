@@ -54,7 +54,8 @@ public class MainScript : MonoBehaviour
 		yield return www;
 		if (www.error == null && www.progress >= 1) {
 			icon.SetActive (true);
-			Sprite img = Sprite.Create(www.texture, new Rect(0,0,www.texture.width,www.texture.height) , new Vector2(0,0));
+			Texture2D texture = www.texture;
+			Sprite img = Sprite.Create(texture, new Rect(0,0,texture.width,texture.height) , new Vector2(0,0));
 			item.transform.GetComponent<Image>().sprite = img;
 		}
 	}
@@ -74,7 +75,7 @@ public class MainScript : MonoBehaviour
 		yield return www;
 		if (www.error != null) {
 			Debug.Log ("error: " + www.error);
-			yield return null;
+			yield break;
 		}
 		if (www.text.Length != 0) {
 			Debug.Log ("text: " + www.text);

@@ -84,7 +84,8 @@ public class OpenBoxController : MonoBehaviour
         yield return www;
         if ((www.error == null) && (www.progress >= 1))
         {
-            Sprite img = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2());
+            Texture2D texture = www.texture;
+            Sprite img = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2());
             item.transform.GetComponent<Image>().sprite = img;
         }
     }

@@ -109,7 +109,7 @@ public class ShopController : MonoBehaviour {
         if (www.error != null)
         {
             Debug.Log("error: " + www.error);
-            yield return null;
+            yield break;
         }
         Debug.Log("text=" + www.text);
         JsonData jd = JsonMapper.ToObject(www.text);
@@ -346,7 +346,8 @@ public class ShopController : MonoBehaviour {
         yield return www;
         if (www.error == null && www.progress >= 1f)
         {
-            Sprite img = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
+            Texture2D texture = www.texture;
+            Sprite img = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0));
             item.transform.GetComponent<Image>().sprite = img;
             item.transform.GetComponent<Image>().color = new Color(1f, 1f, 1f, 1f);
         }

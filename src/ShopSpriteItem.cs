@@ -100,7 +100,7 @@ public class ShopSpriteItem : MonoBehaviour {
     public void BuyButtonDidClick()
     {
         current = float.Parse(currentCount);
-        // The button stays disabled until the response is parsed, which blocks repeat purchases in
+        // The button stays disabled until the response arrives, which blocks repeat purchases in
         // the meantime.
         buyButton.GetComponent<Button>().interactable = false;
         StartCoroutine(Buy());
@@ -118,15 +118,14 @@ public class ShopSpriteItem : MonoBehaviour {
         WWW www = new WWW(Global.shop_buy_url, bs, Global.cookieHeader());
 
         yield return www;
+        buyButton.GetComponent<Button>().interactable = true;
         if (www.error != null)
         {
             Debug.Log("error: " + www.error);
-            // Only waits a frame; parsing below still runs on an error response.
-            yield return null;
+            yield break;
         }
         Debug.Log("text=" + www.text);
         JsonData jd = JsonMapper.ToObject(www.text);
-        buyButton.GetComponent<Button>().interactable = true;
         string code = jd["code"].ToString();
 
         if (code == "200")

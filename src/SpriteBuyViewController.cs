@@ -63,7 +63,8 @@ public class SpriteBuyViewController : MonoBehaviour {
 		// 1 so the icon shows.
 		if(www.error==null && www.progress >= 1f)
 		{
-			Sprite img = Sprite.Create(www.texture, new Rect(0f, 0f, (float)www.texture.width, (float)www.texture.height), new Vector2(0f, 0f));
+			Texture2D texture = www.texture;
+			Sprite img = Sprite.Create(texture, new Rect(0f, 0f, (float)texture.width, (float)texture.height), new Vector2(0f, 0f));
 			item.transform.GetComponent<Image>().sprite = img;
 			item.transform.GetComponent<Image>().color = new Color(1,1,1,1);
 		}

@@ -8,8 +8,13 @@ public class Takephoto : MonoBehaviour
     void Start()
     {
         alertView.SetActive(false);
-        // Subscribed in Start and never removed, so the alert follows every saved screenshot.
+        // Subscribed in Start and removed in OnDestroy, so the alert follows every screenshot saved meanwhile.
         ScreenshotManager.ScreenshotFinishedSaving += ScreenshotSaved;
+    }
+
+    void OnDestroy()
+    {
+        ScreenshotManager.ScreenshotFinishedSaving -= ScreenshotSaved;
     }
 
     public void screenshot()

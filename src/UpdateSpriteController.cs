@@ -67,7 +67,7 @@ public class UpdateSpriteController : MonoBehaviour {
 	void StartAnim()
 	{
 		// Slow continuous spin of the light behind the creature: 10000 degrees over 500 seconds.
-		bgLigth.transform.DOLocalRotate(new Vector3(0f, 0f, 10000), 500, false).SetEase(Ease.Unset);
+		bgLigth.transform.DOLocalRotate(new Vector3(0f, 0f, 10000), 500, RotateMode.FastBeyond360).SetEase(Ease.Unset);
 	}
 
 	IEnumerator IGetTexture(GameObject item, string url)
@@ -78,7 +78,8 @@ public class UpdateSpriteController : MonoBehaviour {
 
 		if (www.error == null && www.progress >= 1) 
 		{ 
-			Sprite img = Sprite.Create(www.texture ,new Rect(0f, 0f, www.texture.width, www.texture.height), new Vector2(0f, 0f));
+			Texture2D texture = www.texture;
+			Sprite img = Sprite.Create(texture ,new Rect(0f, 0f, texture.width, texture.height), new Vector2(0f, 0f));
 			item.transform.GetComponent<Image>().sprite = img;
 			item.transform.GetComponent<Image>().color = new Color(1,1,1,1);
 			// The drain tween starts only after the icon loads and scales in, so a failed download

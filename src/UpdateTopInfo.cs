@@ -29,7 +29,7 @@ public class UpdateTopInfo : MonoBehaviour
         if (www.error != null)
         {
             Debug.Log(www.error);
-            yield return null;
+            yield break;
         }
         else
         {

@@ -102,7 +102,7 @@ public class picker : MonoBehaviour
         if (www.error != null)
         {
             Debug.Log("error: " + www.error);
-            yield return null;
+            yield break;
         }
         Debug.Log("text=" + www.text);
         JsonData jd = JsonMapper.ToObject(www.text);
@@ -131,7 +131,7 @@ public class picker : MonoBehaviour
         if (www.error != null)
         {
             Debug.Log("error: " + www.error);
-            yield return null;
+            yield break;
         }
         Debug.Log("text=" + www.text);
         JsonData jd = JsonMapper.ToObject(www.text);

@@ -36,7 +36,8 @@ public class pickerSuccess : MonoBehaviour {
         if (www.error == null && www.progress >= 1f)
         {
             // The sprite covers the whole texture, with its pivot at the bottom-left corner.
-            Sprite img = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
+            Texture2D texture = www.texture;
+            Sprite img = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0));
             iconView.GetComponent<Image>().sprite = img;
             // The icon's alpha is raised to 1 only after the image arrives.
             iconView.GetComponent<Image>().color = new Color(1f, 1f, 1f, 1f);
@@ -51,6 +52,6 @@ public class pickerSuccess : MonoBehaviour {
     void startAnim()
     {
         // Spins the background light 10000 degrees over 500 seconds.
-        bgLigth.transform.DOLocalRotate(new Vector3(0f, 0f, 10000f), 500, RotateMode.Fast).SetEase(Ease.Unset);
+        bgLigth.transform.DOLocalRotate(new Vector3(0f, 0f, 10000f), 500, RotateMode.FastBeyond360).SetEase(Ease.Unset);
     }
 }

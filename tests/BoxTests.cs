@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using Xunit;
 
@@ -53,6 +54,11 @@ public class BoxTests
         Assert.Equal("8", game.Text("Canvas/顶部信息/源码球/Text"));
 
         game.Do("scene box", "wait 0.1");
+        Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:9");
+        game.Do("call Canvas/content/boxItem(Clone)/Button BoxDetail.boxDidClick", "wait 0.1");
+        Assert.Equal("box", game.Scene);
+        Assert.True(game.Interactable("Canvas/content/boxItem(Clone)/Button"));
+        Environment.SetEnvironmentVariable("GAME_SERVER", game.server.url);
         PlayerPrefs.SetString("cookie", "sid=expired");
         game.Do("call Canvas/content/boxItem(Clone)/Button BoxDetail.boxDidClick", "wait 0.1");
         Assert.Equal("login", game.Scene);

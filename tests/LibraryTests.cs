@@ -21,6 +21,8 @@ public class LibraryTests
         Image grey = game["Canvas/content/no_owner/noSpriteItem(Clone)/bg/icon"].GetComponent<Image>();
         Assert.Equal((82, 0.5f), (grey.sprite.texture.width, grey.color.r));
         Assert.Equal("已获得精灵: 2", game.Text("Canvas/bottomInfo"));
+        // Two unowned cards take one row, which fits the panel's starting height.
+        Assert.Equal(400, game["Canvas/content/no_owner"].GetComponent<RectTransform>().sizeDelta.y);
         Assert.False(game.Shown("Canvas/alertView"));
     }
 
@@ -52,6 +54,11 @@ public class LibraryTests
         game.Do("call " + Emberpup + " ItemDetail.itemDidClick", "wait 0.2");
         Assert.False(game.Shown(Emberpup + "/selectedBg") || game.Shown(Emberpup + "/infoButton"));
         Assert.True(game.Shown(Emberpup + "/Slider"));
+
+        game.server.Dispose();
+        game.Do("call " + Leafling + " ItemDetail.itemDidClick", "call " + Leafling + "/updateButton ItemDetail.updateSprite", "wait 0.1");
+        Assert.Equal("Library", game.Scene);
+        Assert.DoesNotContain("Exception", game.log.ToString());
     }
 
     [Fact]

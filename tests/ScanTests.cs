@@ -49,6 +49,16 @@ public class ScanTests
         }
         Assert.Contains("321", shown);
         Assert.Equal("scan_success", game.Scene);
+
+        // With no balls the throw only shows the alert; after a long aim, looking away and back counts down again.
+        game.Account.balls = 0;
+        game.Do("gyro 0 0 0", "scene scan", "wait 0.1");
+        model = game["ModelContent"].transform.rotation.eulerAngles;
+        string aim = Gyro(model.x, model.y >= 3 ? model.y - 1 : model.y + 0.5f);
+        game.Do(aim, "wait 10");
+        Assert.True(game.Shown("Canvas/ballCountEmptyAlert"));
+        game.Do(Gyro(model.x + 30, model.y), "wait 2", aim, "wait 1");
+        Assert.True(game.Shown("Canvas/countDown"));
     }
 
     [Fact]
@@ -73,7 +83,8 @@ public class ScanTests
         Assert.Equal(124, game.Sprite("Canvas/iconView").texture.width);
         Assert.Contains(game.Account.cards, card => card.sprite == 3);
         game.Do("wait 0.5");
-        Assert.NotEqual(Vector3.zero, game["Canvas/bgLigth"].transform.localRotation.eulerAngles);
+        // 10000 degrees over 500 s, eased out: about 20 degrees after half a second.
+        Assert.InRange(game["Canvas/bgLigth"].transform.localRotation.eulerAngles.z, 10f, 30f);
 
         game.Do("scene scan", "wait 0.1", "call Canvas picker.touchFunc", "wait 1.1");
         Assert.Equal("scan_failure", game.Scene);
@@ -108,7 +119,8 @@ public class ScanTests
     public void ScreenshotIsSavedThenItsAlertShows()
     {
         using var game = Game.LoggedIn("scan");
-        game.Do("call Canvas/photoButton Takephoto.screenshot", "wait 0.05");
+        // The scene's first instance is gone; the save reaches the new one.
+        game.Do("scene scan", "wait 0.1", "call Canvas/photoButton Takephoto.screenshot", "wait 0.05");
         Assert.True(File.Exists(Path.Combine(game.Folder, "MyApp", "MyScreenshot.png")));
         Assert.False(game.Shown("Canvas/photoAlert"));
         game.Do("wait 0.1");

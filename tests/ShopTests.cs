@@ -43,6 +43,11 @@ public class ShopTests
         Assert.True(game.Shown("Canvas/BuyError"));
         Assert.Equal("0/3", game.Text(DearCreature + "/bg/Slider/Text"));
         Assert.Equal((380, "380"), (game.Account.gold, PlayerPrefs.GetString("gold")));
+
+        game.server.Dispose();
+        game.Do("call " + DearCreature + "/buy ShopSpriteItem.BuyButtonDidClick", "wait 0.1");
+        Assert.True(game.Interactable(DearCreature + "/buy"));
+        Assert.DoesNotContain("Exception", game.log.ToString());
     }
 
     [Fact]
@@ -63,6 +68,11 @@ public class ShopTests
         game.Do("call Canvas/content/ballItem(Clone)#2 ShopBallItem.itemDidClick", "call Canvas/buyBallView/buyButton BallBuyViewController.BuyButtonDidClick", "wait 0.1");
         Assert.True(game.Shown("Canvas/BuyError"));
         Assert.Equal("8", PlayerPrefs.GetString("treasure_num"));
+
+        game.server.Dispose();
+        game.Do("call Canvas/buyBallView/buyButton BallBuyViewController.BuyButtonDidClick", "wait 0.1");
+        Assert.True(game.Interactable("Canvas/buyBallView/buyButton"));
+        Assert.DoesNotContain("Exception", game.log.ToString());
     }
 
     [Fact]

@@ -8,7 +8,7 @@ namespace DG.Tweening
 {
     public enum Ease { Unset, InBack, InElastic, InQuart, InCirc }
 
-    public enum RotateMode { Fast }
+    public enum RotateMode { Fast, FastBeyond360 }
 
     public delegate void TweenCallback();
 
@@ -138,10 +138,19 @@ namespace DG.Tweening
             return DOTween.Run(transform, duration, t => transform.localPosition = Lerp(from, new Vector3(from.x, endValue, from.z), t, snapping));
         }
 
-        /// <summary>Fast turns each angle the shorter way round.</summary>
+        /// <summary>Fast turns each angle the shorter way round; FastBeyond360 turns by the whole difference.</summary>
         public static Tweener DOLocalRotate(this Transform transform, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
         {
-            return DOLocalRotate(transform, endValue, duration, false);
+            if (mode == RotateMode.Fast)
+            {
+                return DOLocalRotate(transform, endValue, duration, false);
+            }
+            Vector3 from = transform.localRotation.eulerAngles;
+            return DOTween.Run(transform, duration, t =>
+            {
+                Vector3 angles = Lerp(from, endValue, t, false);
+                transform.localRotation = Quaternion.Euler(angles.x, angles.y, angles.z);
+            });
         }
 
         /// <summary>The form whose last argument snaps the angles to whole degrees; it too turns the shorter way.</summary>

@@ -75,11 +75,15 @@ namespace UnityEngine
             return parent == null ? go.name : PathOf(parent.gameObject) + "/" + go.name;
         }
 
-        /// <summary>Unloads the active scene (its objects, coroutines, invokes and tweens) and builds the named one.</summary>
+        /// <summary>
+        /// Unloads the active scene (its objects, coroutines, invokes and tweens; started scripts get
+        /// OnDestroy) and builds the named one.
+        /// </summary>
         public static void Load(string name)
         {
             foreach (GameObject go in new List<GameObject>(SceneObjects()))
             {
+                go.components.ForEach(component => { if (component is Behaviour behaviour && behaviour.started) Send(behaviour, "OnDestroy"); });
                 go.destroyed = true;
                 go.components.ForEach(component => component.destroyed = true);
             }

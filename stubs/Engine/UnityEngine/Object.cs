@@ -227,9 +227,13 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, routine);
         }
 
-        /// <summary>Calls the named method of this script (public or not) after that much game time.</summary>
+        /// <summary>Calls the named method of this script (public or not) after that much game time; a destroyed script throws.</summary>
         public void Invoke(string methodName, float time)
         {
+            if (destroyed)
+            {
+                throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.");
+            }
             Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, due = Time.time + time });
         }
 
@@ -237,6 +241,11 @@ namespace UnityEngine
         {
             Debug.Log(message);
         }
+    }
+
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message) { }
     }
 
     /// <summary>Enumerates its children; world values compose with the parents'.</summary>
