@@ -141,23 +141,19 @@ namespace DG.Tweening
         /// <summary>Fast turns each angle the shorter way round; FastBeyond360 turns by the whole difference.</summary>
         public static Tweener DOLocalRotate(this Transform transform, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
         {
-            if (mode == RotateMode.Fast)
-            {
-                return DOLocalRotate(transform, endValue, duration, false);
-            }
-            Vector3 from = transform.localRotation.eulerAngles;
-            return DOTween.Run(transform, duration, t =>
-            {
-                Vector3 angles = Lerp(from, endValue, t, false);
-                transform.localRotation = Quaternion.Euler(angles.x, angles.y, angles.z);
-            });
+            return Rotate(transform, endValue, duration, false, mode == RotateMode.Fast);
         }
 
         /// <summary>The form whose last argument snaps the angles to whole degrees; it too turns the shorter way.</summary>
         public static Tweener DOLocalRotate(this Transform transform, Vector3 endValue, float duration, bool snapping)
         {
+            return Rotate(transform, endValue, duration, snapping, true);
+        }
+
+        static Tweener Rotate(Transform transform, Vector3 endValue, float duration, bool snapping, bool shorter)
+        {
             Vector3 from = transform.localRotation.eulerAngles;
-            Vector3 to = from + new Vector3(Shorter(endValue.x - from.x), Shorter(endValue.y - from.y), Shorter(endValue.z - from.z));
+            Vector3 to = shorter ? from + new Vector3(Shorter(endValue.x - from.x), Shorter(endValue.y - from.y), Shorter(endValue.z - from.z)) : endValue;
             return DOTween.Run(transform, duration, t =>
             {
                 Vector3 angles = Lerp(from, to, t, snapping);
