@@ -55,7 +55,7 @@ public class GyroController : MonoBehaviour
 		labelRight.SetActive(false);
 		tip.SetActive(false);
 		countDown.SetActive(false);
-		ModelContent.transform.Rotate (5, (float)UnityEngine.Random.Range (-180, 180), 0);
+		ModelContent.transform.Rotate (5, UnityEngine.Random.Range (-180, 180), 0);
 		UnityEngine.Input.gyro.enabled = true;
 
 		errorAlert.SetActive (false);
@@ -194,7 +194,7 @@ public class GyroController : MonoBehaviour
 			this.transform.rotation = Quaternion.identity;
 
 		if (GUILayout.Button("Reset gameObject", GUILayout.Height(30)))
-			ModelContent.transform.Rotate (0, (float)UnityEngine.Random.Range (-180, 180), 0);
+			ModelContent.transform.Rotate (0, UnityEngine.Random.Range (-180, 180), 0);
 	}
 
 	public void close() {

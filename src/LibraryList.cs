@@ -76,7 +76,7 @@ public class LibraryList : MonoBehaviour
 	public void AddItemToOwner(string name, string image, string detailImage, string detailBackImage, string id, string num, string needNum, string level)
 	{
 
-		GameObject item = (GameObject)Instantiate(spriteItem);
+		GameObject item = Instantiate(spriteItem);
 		item.transform.parent = owner.transform;
 
 		
@@ -136,7 +136,7 @@ public class LibraryList : MonoBehaviour
 	public void AddItemToNOOwner(string name, string image, string detailImage, string id)
 	{
 
-		GameObject item = (GameObject)Instantiate(noSpriteItem);
+		GameObject item = Instantiate(noSpriteItem);
 		item.transform.parent = no_owner.transform;
 
 		

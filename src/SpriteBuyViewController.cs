@@ -64,7 +64,7 @@ public class SpriteBuyViewController : MonoBehaviour {
 		if(www.error==null && www.progress >= 1f)
 		{
 			Texture2D texture = www.texture;
-			Sprite img = Sprite.Create(texture, new Rect(0f, 0f, (float)texture.width, (float)texture.height), new Vector2(0f, 0f));
+			Sprite img = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0f, 0f));
 			item.transform.GetComponent<Image>().sprite = img;
 			item.transform.GetComponent<Image>().color = new Color(1,1,1,1);
 		}
