@@ -33,7 +33,7 @@ public class LibraryList : MonoBehaviour
 
 	public GameObject noSpriteItem;
 	private float noSpriteItemHeight;
-	private Vector3 nopriteItemLocalPos;
+	private Vector3 noSpriteItemLocalPos;
 
 	Vector3 itemLocalPos;
 
@@ -66,7 +66,7 @@ public class LibraryList : MonoBehaviour
 		Debug.Log("spriteItemHeight=" + spriteItemHeight + " noSpriteItemHeight" + noSpriteItemHeight);
 
 		spriteItemLocalPos = spriteItem.transform.localPosition;
-		nopriteItemLocalPos = noSpriteItem.transform.localPosition;
+		noSpriteItemLocalPos = noSpriteItem.transform.localPosition;
 
 		// The alert stays up until a "200" reply hides it.
 		alertView.SetActive(true);
@@ -118,9 +118,9 @@ public class LibraryList : MonoBehaviour
 		items.Add(item);
 
 		// Rows for a three-column grid, rounded up: 7 items give 2 + 1 = 3 rows.
-		int num21 = items.Count / 3;
-		int num22 = items.Count % 3 != 0 ? 1:0;
-		int row = num21 + num22;
+		int fullRows = items.Count / 3;
+		int remainder = items.Count % 3 != 0 ? 1:0;
+		int row = fullRows + remainder;
 
 		//算ownner ui
 		if(ownerSize.y <= row * spriteItemHeight)
@@ -141,7 +141,7 @@ public class LibraryList : MonoBehaviour
 
 		
 
-		item.transform.localPosition = new Vector3(nopriteItemLocalPos.x, nopriteItemLocalPos.y - items.Count * noSpriteItemHeight, 0);
+		item.transform.localPosition = new Vector3(noSpriteItemLocalPos.x, noSpriteItemLocalPos.y - items.Count * noSpriteItemHeight, 0);
 		item.transform.localScale = new Vector3(1f,1f,1f);
 
 		
@@ -154,9 +154,9 @@ public class LibraryList : MonoBehaviour
 		items.Add(item);
 
 		int noOwnerCount = items.FindAll(i => i.transform.parent == no_owner.transform).Count;
-		int num21 = noOwnerCount / 3;
-		int num22 = noOwnerCount % 3 != 0 ? 1:0;
-		int row = num21 + num22;
+		int fullRows = noOwnerCount / 3;
+		int remainder = noOwnerCount % 3 != 0 ? 1:0;
+		int row = fullRows + remainder;
 
 
 		//算ownner ui

@@ -235,9 +235,9 @@ public class ShopController : MonoBehaviour {
 
         items.Add(item); 
         // Rows are counted three per row with rounding up, so 7 items give 2 + 1 = 3 rows.
-        int row = (items.Count / 3);
+        int fullRows = (items.Count / 3);
         int remainder = (items.Count % 3 != 0) ? 1 : 0;
-        int rows = row + remainder;
+        int rows = fullRows + remainder;
 
         // The content only grows once the stacked item height reaches its original height; each
         // row adds a 50-unit gap, so with a height of 200 and 3 rows the content is 750 tall.
@@ -279,9 +279,9 @@ public class ShopController : MonoBehaviour {
 
         StartCoroutine(IGetTexture(item.transform.Find("bg").Find("icon").gameObject, img_url));
         items.Add(item);
-        int row = (items.Count / 3);
+        int fullRows = (items.Count / 3);
         int remainder = (items.Count % 3 != 0) ? 1 : 0;
-        int rows = row + remainder;
+        int rows = fullRows + remainder;
 
         if (contentSize.y <= items.Count * ballItemHeight)
         {
@@ -326,9 +326,9 @@ public class ShopController : MonoBehaviour {
 
         StartCoroutine(IGetTexture(item.transform.Find("bg").Find("icon").gameObject, box_image_url));
         items.Add(item);
-        int row = (items.Count / 3);
+        int fullRows = (items.Count / 3);
         int remainder = (items.Count % 3 != 0) ? 1 : 0;
-        int rows = row + remainder;
+        int rows = fullRows + remainder;
 
         if (contentSize.y <= items.Count * boxItemHeight)
         {
