@@ -17,7 +17,7 @@ public class GyroController : MonoBehaviour
 	private Quaternion calibration = Quaternion.identity;
 	private Quaternion baseOrientation = Quaternion.Euler(90f, 0, 0);
 	private Quaternion baseOrientationRotationFix = Quaternion.identity;
-	private Quaternion referanceRotation = Quaternion.identity;
+	private Quaternion referenceRotation = Quaternion.identity;
 
 	private bool debug;
 	private GameObject ModelContent;
@@ -140,7 +140,7 @@ public class GyroController : MonoBehaviour
 			StopGetSeconds ();
 		}
 		if (!gyroEnabled) return;
-		this.transform.rotation = Quaternion.Slerp(this.transform.rotation, this.cameraBase * (ConvertRotation(referanceRotation * UnityEngine.Input.gyro.attitude) * GetRotFix()), lowPassFilterFactor);
+		this.transform.rotation = Quaternion.Slerp(this.transform.rotation, this.cameraBase * (ConvertRotation(referenceRotation * UnityEngine.Input.gyro.attitude) * GetRotFix()), lowPassFilterFactor);
 	}
 
 	public void StopGetSeconds() {
@@ -263,6 +263,6 @@ public class GyroController : MonoBehaviour
 
 	private void RecalculateReferenceRotation()
 	{
-		referanceRotation = Quaternion.Inverse(baseOrientation) * Quaternion.Inverse(calibration);
+		referenceRotation = Quaternion.Inverse(baseOrientation) * Quaternion.Inverse(calibration);
 	}
 }

@@ -29,13 +29,13 @@ public class ItemDetail : MonoBehaviour
 	public GameObject infoButton;
 	public GameObject slider;
 
-	private LibraryList task;
+	private LibraryList libraryList;
 
 	private AudioSource audioSource;
 	// Use this for initialization
 	void Start ()
 	{
-		task = GameObject.Find("Canvas").GetComponent<LibraryList>();
+		libraryList = GameObject.Find("Canvas").GetComponent<LibraryList>();
 		audioSource = gameObject.GetComponent<AudioSource>();
 	}
 	
@@ -48,7 +48,7 @@ public class ItemDetail : MonoBehaviour
 	public void showInfo()
 	{
 		audioSource.Play();
-		task.openDetailView(detailUrl, detailBackUrl);
+		libraryList.openDetailView(detailUrl, detailBackUrl);
 	}
 
 	public void	updateSprite()

@@ -44,10 +44,10 @@ public class OpenBoxController : MonoBehaviour
         bg.GetComponent<Image>().sprite = bgs[index - 1];
         // The extension is appended here, so movies holds bare names.
         movieName = movies[index - 1] + ".mp4";
-        StartCoroutine(PlayLogoVedio());
+        StartCoroutine(PlayBoxMovie());
     }
 
-    IEnumerator PlayLogoVedio()
+    IEnumerator PlayBoxMovie()
     {
         // Unity pauses while a full-screen movie plays; the two end-of-frame waits let the screen
         // redraw before sound and cards start.
